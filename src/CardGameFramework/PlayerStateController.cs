@@ -93,7 +93,7 @@ namespace CardGameFramework
 
     public static GameModeManager.GameMode GetSaveGameMode() {
         // A GameMode value of 0 means Classic; every other value is treated as Strategy.
-        if (SpiderSolitaireLogic.pyramidCardData.GameMode == 0) {
+        if (m_CardGameData.GameMode == 0) {
             return GameModeManager.GameMode.Classic;
         }
         return GameModeManager.GameMode.Strategy;

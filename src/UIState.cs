@@ -1,0 +1,50 @@
+/// <summary>
+/// Every screen state that the UI tables and their callers name.
+/// </summary>
+public enum UIState
+{
+    NONE,
+    LOADING,
+    HOME,
+    SHOW_AD_BEFORE_GAME_SCREEN,
+    GAME,
+    GAME_SETTINGS,
+    GAME_WIN,
+    GAME_LOSE,
+    GAME_INFO,
+    HOME_OVERLAY,
+    BEST_SCORE,
+    LEADERBOARD,
+    GAME_RATING,
+    GAME_TUTORIAL,
+    GAME_WIN_TUTORIAL,
+    TUTORIAL_PROMPT,
+    DRAW_CARD_OPTIONS,
+    DRAW_CARD_OPTIONS_LEADERBOARD,
+    SETTINGS,
+
+    TUTORIAL_MATCH_CARDS,
+    TUTORIAL_SELECT_KING,
+    TUTORIAL_DRAW_CARD,
+    TUTORIAL_FINISH_GAME,
+    TUTORIAL_IDLE,
+    END_TUTORIAL,
+
+    CLASSIC_TUTORIAL_START,
+    CLASSIC_TUTORIAL_KING,
+    CLASSIC_TUTORIAL_JACK,
+    CLASSIC_TUTORIAL_7,
+    CLASSIC_TUTORIAL_ACE,
+    CLASSIC_TUTORIAL_2,
+    CLASSIC_TUTORIAL_PLAY,
+    CLASSIC_TUTORIAL_DRAW,
+    CLASSIC_TUTORIAL_10,
+    CLASSIC_END_TUTORIAL
+}
+
+public enum AdvanceTutorialType
+{
+    ValidMove,
+    TapButton,
+    DrawCard
+}
