@@ -268,10 +268,9 @@ namespace UnityEngine
         public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
     }
 
-    /// <summary>Over HttpClient, which goes through the ordinary proxy setting (HTTP_PROXY).</summary>
+    /// <summary>Over HttpClient, which goes through the ordinary proxy setting (HttpClient.DefaultProxy, HTTP_PROXY).</summary>
     public class WWW
     {
-        static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         readonly Task<byte[]> request;
         string failure;
 
@@ -283,6 +282,7 @@ namespace UnityEngine
             {
                 try
                 {
+                    using HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
                     if (url.StartsWith("file://")) return File.ReadAllBytes(new Uri(url).LocalPath);
                     HttpResponseMessage response = form == null ? await client.GetAsync(url) : await client.PostAsync(url, new FormUrlEncodedContent(form.fields));
                     if (!response.IsSuccessStatusCode) failure = (int)response.StatusCode + " " + response.ReasonPhrase;
