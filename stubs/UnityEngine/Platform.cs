@@ -96,6 +96,11 @@ namespace UnityEngine
             downFrame = Time.frameCount + 1;
         }
 
+        internal static void Clear()
+        {
+            down.Clear();
+        }
+
         public static bool GetKeyDown(KeyCode key)
         {
             return downFrame == Time.frameCount && down.Contains(key);

@@ -25,7 +25,7 @@ public static class Fresh
         Engine.Reset();
         foreach (FieldInfo f in Game.SelectMany(a => a.GetTypes()).SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)))
         {
-            if (typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly && !f.FieldType.IsGenericTypeDefinition && !f.DeclaringType.ContainsGenericParameters)
+            if (typeof(Delegate).IsAssignableFrom(f.FieldType) && f.DeclaringType != typeof(IAPController) && !f.IsInitOnly && !f.FieldType.IsGenericTypeDefinition && !f.DeclaringType.ContainsGenericParameters)
             {
                 f.SetValue(null, null);
             }
@@ -121,7 +121,7 @@ public static class Fresh
     {
         foreach (string command in commands)
         {
-            Assert.Null(Program.Run(scene, command));
+            Assert.True(Program.Run(scene, command) == null, command + " failed on\n" + Screenshot.Print(scene));
         }
     }
 
