@@ -104,7 +104,7 @@ namespace Play
                     break;
                 case "pause":
                     Engine.Broadcast("OnApplicationPause", true);
-                    return "paused: OnApplicationPause(true) sent";
+                    break;
                 case "resume":
                     Engine.Broadcast("OnApplicationPause", false);
                     break;

@@ -201,10 +201,11 @@ public class SpiderCardToFoundationMove : CardMove
             foreach (CardBehaviour card in spiderLogic.Foundations[i].CardsOnFoundation)
             {
                 Card c = card.GetCard();
-                if (kingCard.Equals(c))
+                // Kept runs keep their table slots, which tell copies of the same king apart.
+                if (kingCard.Equals(c) && card.CardSlot == move.spiderFoundationMove.KingCard.Slot)
                 {
                     outMove.KingCard = card;
-                }else if(unblockCard != null && unblockCard.Equals(c) ) {
+                }else if(unblockCard != null && unblockCard.Equals(c) && card.CardSlot == move.spiderFoundationMove.UnblockCard.Slot) {
                     Debug.Log("===Find unblock card: " + card.name);
                     outMove.UnblockCard = card;
                 }
@@ -218,7 +219,7 @@ public class SpiderCardToFoundationMove : CardMove
             foreach (CardBehaviour card in spiderLogic.CardsOnTable)
             {
                 Card c = card.GetCard();
-                if (unblockCard.Equals(c) )
+                if (unblockCard.Equals(c) && card.CardSlot == move.spiderFoundationMove.UnblockCard.Slot)
                 {
                     Debug.Log("===Find unblock card: " + card.name);
                     outMove.UnblockCard = card;

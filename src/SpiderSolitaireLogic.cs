@@ -201,6 +201,7 @@ public class SpiderSolitaireLogic : CardGamelogic
             {
                 CardBehaviour card = CreateCard(Card.GetCardFromJSON(data), pile);
                 card.transform.position = pile.position - new Vector3(0, 0, cardGameLayout.offsetOnZ * Foundations[f].CardsOnFoundation.Count);
+                card.CardSlot = data.Slot;
                 card.myCardList = Foundations[f].CardsOnFoundation;
                 card.myCardList.Add(card);
                 card.isDealt = true;

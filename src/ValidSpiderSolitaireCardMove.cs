@@ -108,15 +108,17 @@ public class ValidSpiderSolitaireCardMove : CardMove
             {
                 Card cardOnFoundation = cardBeh.GetCard();
 
-                // The else-if chain lets one live card fill only one role, with movedCard checked
-                // first.
-                if (movedCard.Equals(cardOnFoundation))
+                // The moved card is not its own previous parent; the blocked card most often is that
+                // parent, so it is matched on its own. A deck holds copies of each card, so a card
+                // must be at its saved slot too.
+                if (movedCard.Equals(cardOnFoundation) && cardBeh.CardSlot == move.classicValidMove.movedCard.Slot)
                 {
                     uncompressedMove.movedCard = cardBeh;
-                } else if (previousParentCard.Equals(cardOnFoundation))
+                } else if (previousParentCard.Equals(cardOnFoundation) && cardBeh.CardSlot == move.classicValidMove.previousParentCard.Slot)
                 {
                     uncompressedMove.previousParentCard = cardBeh;
-                } else if (blockedCard.Equals(cardOnFoundation))
+                }
+                if (blockedCard.Equals(cardOnFoundation) && cardBeh.CardSlot == move.classicValidMove.blockedCard.Slot)
                 {
                     uncompressedMove.blockedCard = cardBeh;
                 }
@@ -129,15 +131,15 @@ public class ValidSpiderSolitaireCardMove : CardMove
         {
             Card cardOnTable = cardBeh.GetCard();
 
-            if (movedCard.Equals(cardOnTable))
+            if (movedCard.Equals(cardOnTable) && cardBeh.CardSlot == move.classicValidMove.movedCard.Slot)
             {
                 uncompressedMove.movedCard = cardBeh;
             }
-            else if (previousParentCard.Equals(cardOnTable))
+            else if (previousParentCard.Equals(cardOnTable) && cardBeh.CardSlot == move.classicValidMove.previousParentCard.Slot)
             {
                 uncompressedMove.previousParentCard = cardBeh;
             }
-            else if (blockedCard.Equals(cardOnTable))
+            if (blockedCard.Equals(cardOnTable) && cardBeh.CardSlot == move.classicValidMove.blockedCard.Slot)
             {
                 uncompressedMove.blockedCard = cardBeh;
             }
