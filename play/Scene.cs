@@ -295,9 +295,9 @@ namespace Play
             layout.Portrait_DeckHolder_Pos = new Vector3(1.2f, 4.2f, 0);
             layout.Portrait_TopPile_Pos = new Vector3(-2.4f, 4.2f, 0);
             layout.Portrait_Start_Pos = new Vector3(0.25f, 3.3f, 0);
-            layout.Landscape_DeckHolder_Pos = new Vector3(7.6f, -3.5f, 0);
-            layout.Landscape_TopPile_Pos = new Vector3(7.6f, 4.2f, 0);
-            layout.Landscape_Start_Pos = new Vector3(-0.5f, 4.2f, 0);
+            layout.Landscape_DeckHolder_Pos = new Vector3(5.2f, -3.5f, 0);
+            layout.Landscape_TopPile_Pos = new Vector3(5.2f, 4.2f, 0);
+            layout.Landscape_Start_Pos = new Vector3(-1.5f, 4.2f, 0);
             layout.adjustForLeftHandLayout = 1.2f;
             layout.Tablet_LandScape_LeftHand_DeckHolder_Pos = new Vector2(0.05f, 0.1f);
             layout.Tablet_LandScape_LeftHand_TopPile_Pos = new Vector2(0.05f, 0.9f);
