@@ -59,7 +59,8 @@ namespace Play
 
             IEnumerable<GameObject> onScreen = new Component[] { scene.UI, scene.Settings, scene.Prompts }
                 .SelectMany(root => root.GetComponentsInChildren<Transform>()).Select(t => t.gameObject);
-            s.Append("Buttons: " + string.Join(", ", onScreen.Where(go => go.name.StartsWith("Button: ") || go.name == "Stock").Select(go => go.name).Distinct()));
+            s.Append("Buttons: " + string.Join(", ", onScreen.Where(go => go.name.StartsWith("Button: ") || go.name == "Stock")
+                .Select(go => go.GetComponent<Collider>() is Collider c && !c.enabled ? go.name + " (blocked)" : go.name).Distinct()));
             return s.ToString();
         }
 
