@@ -342,18 +342,12 @@ namespace Play
         }
 
         /// <summary>
-        /// The loading screen's clip: it ends once the server has answered (or failed), and its
-        /// state's exit behaviour (GoToTutorialOnExit) picks the next screen.
+        /// The loading screen's clip: it ends once what the app asked the network for has come
+        /// (or failed), and its state's exit behaviour (GoToTutorialOnExit) picks the next screen.
         /// </summary>
         public void FinishLoading()
         {
-            Engine.RunSeconds(1f);
-            DateTime giveUp = DateTime.Now.AddSeconds(15);
-            while (!ServerDataController.Instance.isDataLoaded && DateTime.Now < giveUp)
-            {
-                Engine.Frame();
-                System.Threading.Thread.Sleep(5);
-            }
+            Engine.RunUntilStill();
             if (UI.currentState == UIState.LOADING)
             {
                 new GoToTutorialOnExit().OnStateExit(LoadingAnimator, new AnimatorStateInfo(), 0);

@@ -29,6 +29,10 @@ namespace Play
                     s.Append("Home menu: card buttons\n");
                 }
                 s.AppendFormat("Background: {0}\n", scene.Backgrounds.name.text);
+                if (Application.OpenedURLs.Count > 0)
+                {
+                    s.AppendFormat("Opened: {0}\n", Application.OpenedURLs.Last());
+                }
             }
 
             SpiderSolitaireLogic table = scene.ActiveTable;

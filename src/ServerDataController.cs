@@ -15,11 +15,6 @@ public class ServerDataController : MonoBehaviour
     public string xpImageURL;
     public string xpStoreURL;
 
-    /// <summary>
-    /// Set once the server has answered or failed; the loading screen waits for it.
-    /// </summary>
-    public bool isDataLoaded;
-
     class ClientVars
     {
         public bool crossPromoOn;
@@ -49,7 +44,6 @@ public class ServerDataController : MonoBehaviour
         {
             Utilities.DebugLogError("Can't get client vars: " + www.error);
         }
-        isDataLoaded = true;
     }
 
     public bool IsCrossPromoOn()
