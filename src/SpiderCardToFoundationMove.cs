@@ -201,7 +201,7 @@ public class SpiderCardToFoundationMove : CardMove
             foreach (CardBehaviour card in spiderLogic.Foundations[i].CardsOnFoundation)
             {
                 Card c = card.GetCard();
-                // Kept runs keep their table slots, which tell copies of the same king apart.
+                // Cards on a foundation keep their last table slot, which tells copies of a card apart.
                 if (kingCard.Equals(c) && card.CardSlot == move.spiderFoundationMove.KingCard.Slot)
                 {
                     outMove.KingCard = card;

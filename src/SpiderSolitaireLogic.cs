@@ -305,7 +305,7 @@ public class SpiderSolitaireLogic : CardGamelogic
 
     #region MOVES
 
-    public void UpdateAvailableCards()
+    void UpdateAvailableCards()
     {
         AvailableCards.Clear();
         EmptySlots.Clear();
