@@ -92,7 +92,7 @@ public class SpiderSolitaireLogic : CardGamelogic
 
     public override void DealCards()
     {
-        StartTable(PlayerStateController.HasSavedData && savedData != null);
+        StartTable(PlayerStateController.HasSavedData);
     }
 
     /// <summary>
@@ -504,7 +504,6 @@ public class SpiderSolitaireLogic : CardGamelogic
         for (int column = 0; column < row.Count; column++)
         {
             CardBehaviour card = row[column];
-            card.gameObject.SetActive(true);
             TransferCardToNewCardList(card, CardsOnTable, cardGameLayout.CardHolder, true);
             card.parentCard = bottoms[column];
             if (card.parentCard != null)
