@@ -162,24 +162,16 @@ public class SpiderSolitaireLogic : CardGamelogic
     /// </summary>
     void PlaceNewDeck(CardDeck deck)
     {
+        // Every card but the last of its column lies face down, covered by the card below it.
         int tableCards = deck.cards.Count - 5 * Constants.NUM_CARD_COLUMNS;
         for (int slot = 0; slot < tableCards; slot++)
         {
-            AddTableCard(deck.cards[deck.cards.Count - 1 - slot], slot, 0);
+            AddTableCard(deck.cards[deck.cards.Count - 1 - slot], slot, slot + Constants.NUM_CARD_COLUMNS < tableCards ? 1 : 0);
         }
         for (int i = 0; i < 5 * Constants.NUM_CARD_COLUMNS; i++)
         {
             int row = i / Constants.NUM_CARD_COLUMNS;
             AddStockCard(deck.cards[row * Constants.NUM_CARD_COLUMNS + Constants.NUM_CARD_COLUMNS - 1 - i % Constants.NUM_CARD_COLUMNS], i);
-        }
-        // Every card but the last of its column lies face down, covered by the card below it.
-        foreach (CardBehaviour card in CardsOnTable)
-        {
-            CardBehaviour below = CardsOnTable.Find(c => c.CardSlot == card.CardSlot + Constants.NUM_CARD_COLUMNS);
-            if (below != null)
-            {
-                BlockCard(below, card);
-            }
         }
         LinkColumns();
     }
@@ -205,14 +197,6 @@ public class SpiderSolitaireLogic : CardGamelogic
                 card.myCardList = Foundations[f].CardsOnFoundation;
                 card.myCardList.Add(card);
                 card.isDealt = true;
-            }
-        }
-        foreach (CardBehaviour card in CardsOnTable.Where(c => c.numberOfBlockerCards > 0))
-        {
-            CardBehaviour below = CardsOnTable.Find(c => c.CardSlot == card.CardSlot + Constants.NUM_CARD_COLUMNS);
-            if (below != null)
-            {
-                below.BlockedCards.Add(card);
             }
         }
         LinkColumns();
@@ -241,6 +225,9 @@ public class SpiderSolitaireLogic : CardGamelogic
         CardsOnDeck.Add(cb);
     }
 
+    /// <summary>
+    /// Hangs each card on the card above it; a face-down card is covered by the card below it.
+    /// </summary>
     void LinkColumns()
     {
         foreach (CardBehaviour card in CardsOnTable)
@@ -250,6 +237,10 @@ public class SpiderSolitaireLogic : CardGamelogic
             {
                 card.parentCard.childCard = card;
             }
+        }
+        foreach (CardBehaviour card in CardsOnTable.Where(c => c.numberOfBlockerCards > 0 && c.childCard != null))
+        {
+            card.childCard.BlockedCards.Add(card);
         }
     }
 
@@ -276,10 +267,7 @@ public class SpiderSolitaireLogic : CardGamelogic
             UndoController.Instance.MoveList = savedData.moves.Select(LoadMove).ToList();
         }
         UpdateAvailableCards();
-        foreach (CardBehaviour card in AvailableCards)
-        {
-            CheckIfSlotOffScreen(card.CardSlot);
-        }
+        KeepColumnsOnScreen();
         isFinishDealCard = true;
         if (FinishDealCardsEvent != null)
         {
@@ -436,10 +424,7 @@ public class SpiderSolitaireLogic : CardGamelogic
         UpdateAvailableCards();
 
         yield return card.MoveCardCoroutine(GetSlotPosition(slot), cardMoveTime, HangingPoint(card));
-        foreach (CardBehaviour last in AvailableCards)
-        {
-            CheckIfSlotOffScreen(last.CardSlot);
-        }
+        KeepColumnsOnScreen();
         isCardMoving = false;
     }
 
@@ -516,10 +501,7 @@ public class SpiderSolitaireLogic : CardGamelogic
         }
         UpdateAvailableCards();
         yield return last;
-        foreach (CardBehaviour card in AvailableCards)
-        {
-            CheckIfSlotOffScreen(card.CardSlot);
-        }
+        KeepColumnsOnScreen();
         isCardMoving = false;
 
         if (DrawCardEvent != null)
@@ -661,6 +643,14 @@ public class SpiderSolitaireLogic : CardGamelogic
             }
         }
         return movable.Count > 0 || CardsOnDeck.Count > 0;
+    }
+
+    void KeepColumnsOnScreen()
+    {
+        foreach (CardBehaviour last in AvailableCards)
+        {
+            CheckIfSlotOffScreen(last.CardSlot);
+        }
     }
 
     /// <summary>
