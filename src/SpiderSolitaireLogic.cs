@@ -702,7 +702,9 @@ public class SpiderSolitaireLogic : CardGamelogic
     /// <summary>
     /// The first run that can move, column by column, and the slot that a tap would move it to:
     /// a card one higher of the same suit, else of any suit, else the first empty column. A run
-    /// that already lies on a card one higher only moves to a card of its own suit.
+    /// that already lies on a card one higher only moves to a card of its own suit. Then, column
+    /// by column, the first lower card of a run that a tap puts on a card of its own suit, where
+    /// the run there, with the cards it brings, is longer than the whole run it leaves.
     /// </summary>
     public bool FindHint(out int fromSlot, out int toSlot)
     {
@@ -710,13 +712,13 @@ public class SpiderSolitaireLogic : CardGamelogic
         int firstEmpty = bottoms.IndexOf(null);
         foreach (StrippedCardBehaviour bottom in bottoms.Where(b => b != null))
         {
-            StrippedCardBehaviour head = bottom.GetTopValidCard();
+            StrippedCardBehaviour head = RunHead(bottom);
             if (head.isFacedDown)
             {
                 continue;
             }
             bool onPlace = head.ParentCard != null && !head.ParentCard.isFacedDown && IsCorrectOrder(head.ParentCard.card, head.card);
-            List<StrippedCardBehaviour> others = bottoms.Where(b => b != null && b.CardSlot % Constants.NUM_CARD_COLUMNS != head.CardSlot % Constants.NUM_CARD_COLUMNS).ToList();
+            List<StrippedCardBehaviour> others = OtherBottoms(bottoms, head);
             int best = BestTarget(head.card, others.ConvertAll(b => b.card));
             fromSlot = head.CardSlot;
             if (best >= 0 && (!onPlace || IsSameSuit(others[best].card, head.card)))
@@ -730,9 +732,49 @@ public class SpiderSolitaireLogic : CardGamelogic
                 return true;
             }
         }
+        foreach (StrippedCardBehaviour bottom in bottoms.Where(b => b != null))
+        {
+            StrippedCardBehaviour head = RunHead(bottom);
+            List<StrippedCardBehaviour> others = OtherBottoms(bottoms, head);
+            for (StrippedCardBehaviour card = head.ChildCard; card != null; card = card.ChildCard)
+            {
+                int best = BestTarget(card.card, others.ConvertAll(b => b.card));
+                // Longer than the whole run it leaves once it has the cards it brings: longer
+                // than the part of that run that stays.
+                if (best >= 0 && IsSameSuit(others[best].card, card.card) && RunLength(others[best]) > (card.CardSlot - head.CardSlot) / Constants.NUM_CARD_COLUMNS)
+                {
+                    fromSlot = card.CardSlot;
+                    toSlot = others[best].CardSlot;
+                    return true;
+                }
+            }
+        }
         fromSlot = -1;
         toSlot = -1;
         return false;
+    }
+
+    /// <summary>
+    /// The highest face-up card of the run that ends with bottom.
+    /// </summary>
+    static StrippedCardBehaviour RunHead(StrippedCardBehaviour bottom)
+    {
+        StrippedCardBehaviour head = bottom.GetTopValidCard();
+        while (head.isFacedDown && head != bottom)
+        {
+            head = head.ChildCard;
+        }
+        return head;
+    }
+
+    static int RunLength(StrippedCardBehaviour bottom)
+    {
+        return (bottom.CardSlot - RunHead(bottom).CardSlot) / Constants.NUM_CARD_COLUMNS + 1;
+    }
+
+    static List<StrippedCardBehaviour> OtherBottoms(List<StrippedCardBehaviour> bottoms, StrippedCardBehaviour card)
+    {
+        return bottoms.Where(b => b != null && b.CardSlot % Constants.NUM_CARD_COLUMNS != card.CardSlot % Constants.NUM_CARD_COLUMNS).ToList();
     }
 
     bool isAutoCompleting;

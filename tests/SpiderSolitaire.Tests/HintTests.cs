@@ -18,6 +18,16 @@ public class HintTests
         Assert.Equal(10, scene.HintArrow.FromSlot);
         Assert.Equal(2, scene.HintArrow.ToSlot);
         Assert.Equal(scene.Game.At(2).transform.position, scene.HintArrow.transform.position);
+
+        scene = Fresh.Table("KS QS JS 10S 9S 8S 7S 6S 5S 4S 3S 2S | #5D 4D 3S 2S AS", fullFoundations: 6, suits: 2);
+        scene.Do("click Button: Hint");
+        Assert.Equal(41, scene.HintArrow.FromSlot);
+        Assert.Equal(110, scene.HintArrow.ToSlot);
+
+        scene = Fresh.Table("#5S 4S | 5H");
+        scene.Do("click Button: Hint");
+        Assert.Equal(10, scene.HintArrow.FromSlot);
+        Assert.Equal(1, scene.HintArrow.ToSlot);
     }
 
     [Fact]
