@@ -52,17 +52,17 @@ public class PanelGameWinBehaviour : MonoBehaviour
 
     /// <summary>
     /// Counts the score up by 1% of the target per frame (at least 1), with the step growing every
-    /// 31 frames; points persists, so the bonus count continues from the shown score.
+    /// 31 frames, and stops at the target; points persists, so the bonus count continues from the
+    /// shown score.
     /// </summary>
     IEnumerator ShowPointsCoroutine(int TotalPoints, float timeToWaitBeforeNextAnimation= 0)
     {
         int pointsToAdd = Mathf.Max(1, (int) (TotalPoints * 0.01f));
         int scaler = 1;
         int frameCount = 0;
-        // The last step can overshoot, so the displayed value may exceed TotalPoints.
         while (points < TotalPoints)
         {
-            points += pointsToAdd * scaler;
+            points = Mathf.Min(points + pointsToAdd * scaler, TotalPoints);
             ScoreUI.text = points.ToString();
             frameCount++;
             if(frameCount > 30)

@@ -54,16 +54,16 @@ public class StatTests
     public void AWonGameShowsItsBonusesAndReportsToTheLeaderboards()
     {
         SpiderScene scene = Fresh.Table("KS QS JS 10S 9S 8S 7S 6S 5S 4S 3S 2S | AS", fullFoundations: 7, suits: 2);
-        scene.Do("wait 8", "tap 1", "wait 5");
+        scene.Do("wait 9", "tap 1", "wait 5");
 
         Assert.Equal(UIState.GAME_WIN, scene.UI.currentState);
         Assert.Equal("1", scene.WinPanel.MovesUI.text);
         Assert.Equal("+99", scene.WinPanel.BonusFromMoveUI.text);
         int seconds = (int)StatTrackingManager.GameTimer;
-        Assert.True(seconds >= 8);
+        Assert.True(seconds >= 9);
         Assert.Equal("+" + (300 - seconds), scene.WinPanel.BonusFromTimeUI.text);
         int total = 10 + 99 + 300 - seconds;
-        Assert.InRange(int.Parse(scene.WinPanel.ScoreUI.text), total, total + 15);
+        Assert.Equal(total.ToString(), scene.WinPanel.ScoreUI.text);
         Assert.Equal(total, GameServicesManager.ReportedValues["highest_score_1_2"]);
         Assert.Equal(1, GameServicesManager.ReportedValues["lowest_moves_1_2"]);
         Assert.Equal(seconds, GameServicesManager.ReportedValues["shortest_time_1_2"]);
