@@ -44,8 +44,6 @@ public class UndoController : MonoBehaviour
         //register buttons event
         for (int i = 0; i < UndoButtons.Length; i++)
         {
-            // Listeners are added on each enable and never removed in OnDisable, so re-enabling
-            // adds another UndoMove call per click.
             UndoButtons[i].onClick.AddListener(UndoMove);
         }
 
@@ -86,6 +84,11 @@ public class UndoController : MonoBehaviour
 
     private void OnDisable()
     {
+        for (int i = 0; i < UndoButtons.Length; i++)
+        {
+            UndoButtons[i].onClick.RemoveListener(UndoMove);
+        }
+
         CardGamelogic.RestartGameEvent -= CardGamelogic_RestartGameEvent;
         CardGamelogic.IncreasementUndoCounterEvent -= CardGamelogic_IncreasementUndoCounterEvent;
 

@@ -64,8 +64,10 @@ public class UndoTests
     [Fact]
     public void WithNoUndoLeftTheRewardedVideoGrantsMoreOrThePromptShows()
     {
-        SpiderScene scene = Fresh.Table("5S | 6S | 7S | 8S | 9S | 10S | JS");
-        scene.Do("tap 0", "tap 1", "tap 2", "tap 3", "tap 4", "tap 5");
+        SpiderScene scene = Fresh.Scene();
+        scene.Do("click Button: Play", "click Button: 1 Suit", "click Button: Menu", "click Button: Home");
+        scene.Do("click Button: Play", "click Button: 1 Suit", "click Button: Hint");
+        scene.Do("tap " + scene.HintArrow.FromSlot, "click Stock", "click Stock", "click Stock", "click Stock", "click Stock");
         scene.Do("click Button: Undo", "click Button: Undo", "click Button: Undo", "click Button: Undo", "click Button: Undo");
         Assert.Equal(0, CardGamelogic.UndoCount);
 
