@@ -28,6 +28,7 @@ namespace Play
             {
                 server = GameServer.Start(Path.Combine(AppContext.BaseDirectory, "game-server.json"));
                 HttpClient.DefaultProxy = new WebProxy(server.Url);
+                AdController.hasInternet = true;
             }
 
             SpiderScene scene = SpiderScene.Load(args.Contains("--landscape"));

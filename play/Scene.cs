@@ -150,8 +150,11 @@ namespace Play
 
             UIPanel home = Panel("Panel-Home Screen", ui);
             HomeMenu = home.gameObject.AddComponent<MainMenuXPBehaviour>();
-            HomeMenu.LeftCardButton = ExitButton("Button: Play", home, UIState.DRAW_CARD_OPTIONS);
-            HomeMenu.RightCardButton = ExitButton("Button: Leaderboards", home, UIState.LEADERBOARD);
+            ExitButton("Button: Play", home, UIState.DRAW_CARD_OPTIONS);
+            ExitButton("Button: Leaderboards", home, UIState.LEADERBOARD);
+            // The two menu cards, whose place the cross promotion takes; Play stays on the menu.
+            HomeMenu.LeftCardButton = Obj("Left Card", home.transform);
+            HomeMenu.RightCardButton = Obj("Right Card", home.transform);
             HomeMenu.xpMenu = Obj("XP Menu", home.transform);
             HomeMenu.xpAppName = Label("XP App Name", HomeMenu.xpMenu.transform);
             HomeMenu.image = Obj("XP Image", HomeMenu.xpMenu.transform).AddComponent<Image>();

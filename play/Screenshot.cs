@@ -47,6 +47,11 @@ namespace Play
                 s.Append("Leaderboards: " + string.Join(", ", GameServicesManager.ReportedValues.Select(p => p.Key + " = " + p.Value)) + "\n");
             }
 
+            if (scene.Ads.Shown.Count > 0)
+            {
+                s.AppendFormat("Ads shown: {0}\n", string.Join(", ", scene.Ads.Shown));
+            }
+
             UIPromptBehaviour prompt = scene.Prompts.GetComponentsInChildren<UIPromptBehaviour>().FirstOrDefault();
             if (prompt != null)
             {

@@ -10,7 +10,7 @@ public class AdController : MonoBehaviour
 
     static bool adsRemoved;
 
-    /// <summary>False here unless a test sets it: this machine has no ad network.</summary>
+    /// <summary>False here unless play/'s --server or a test sets it: offline there is no ad network.</summary>
     public static bool hasInternet;
 
     public static bool ShowAd { get { return !adsRemoved; } }
