@@ -31,7 +31,8 @@ namespace Play
                 AdController.hasInternet = true;
             }
 
-            SpiderScene scene = SpiderScene.Load(args.Contains("--landscape"));
+            float split = args.Contains("--split") ? float.Parse(args[Array.IndexOf(args, "--split") + 1], System.Globalization.CultureInfo.InvariantCulture) : 1;
+            SpiderScene scene = SpiderScene.Load(args.Contains("--landscape"), split);
             scene.FinishLoading();
             Console.WriteLine(Screenshot.Print(scene));
 

@@ -41,13 +41,15 @@ namespace Play
         Transform Prefabs;
 
         /// <summary>
-        /// Builds and loads the scene; the first frame runs the scripts' Start.
+        /// Builds and loads the scene; the first frame runs the scripts' Start. split is the app
+        /// window's share of the display: of its width when the display is held sideways, else of
+        /// its height.
         /// </summary>
-        public static SpiderScene Load(bool landscape = false)
+        public static SpiderScene Load(bool landscape = false, float split = 1)
         {
             SpiderScene scene = new SpiderScene();
             Engine.BeginScene();
-            scene.Build(landscape);
+            scene.Build(landscape, split);
             Engine.EndScene();
             Engine.Frame();
             return scene;
@@ -102,11 +104,14 @@ namespace Play
             return go;
         }
 
-        void Build(bool landscape)
+        void Build(bool landscape, float split)
         {
+            Screen.currentResolution = landscape ? new Resolution { width = 1920, height = 1080 } : new Resolution { width = 1080, height = 1920 };
+            Screen.width = landscape ? (int)(1920 * split) : 1080;
+            Screen.height = landscape ? 1080 : (int)(1920 * split);
             Camera = Obj("Main Camera").AddComponent<Camera>();
             Camera.transform.position = new Vector3(0, 0, -10);
-            Camera.aspect = landscape ? 16f / 9f : 9f / 16f;
+            Camera.aspect = (float)Screen.width / Screen.height;
             Screen.orientation = landscape ? ScreenOrientation.LandscapeLeft : ScreenOrientation.Portrait;
 
             GameObject managers = Obj("Game Managers");

@@ -98,6 +98,11 @@ namespace Play
                 s.Append('\n');
             }
 
+            if (table == scene.Game)
+            {
+                s.AppendFormat("Split aspect {0}, background scale {1}\n", OrientationController.CurrentSplitAspect, GameObject.Find("Background").transform.localScale);
+            }
+
             HintArrowBehaviour arrow = table == scene.Game ? scene.HintArrow : scene.TutorialArrow;
             if (arrow.gameObject.activeInHierarchy)
             {

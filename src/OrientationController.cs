@@ -162,8 +162,23 @@ public class OrientationController : MonoBehaviour
 
 #region SPLIT_SCREEN
 
+    /// <summary>
+    /// The window's shape against the whole display: beside other apps by its share of the width,
+    /// above or below them by its share of the height.
+    /// </summary>
     void CheckForSplitScreen()
     {
+        Resolution display = Screen.currentResolution;
+        if (Screen.width >= display.width && Screen.height >= display.height) {
+            CurrentSplitAspect = SplitAspect.NONE;
+        }
+        else if (display.width > display.height) {
+            float share = (float)Screen.width / display.width;
+            CurrentSplitAspect = Mathf.Abs(share - 0.5f) <= 0.05f ? SplitAspect.HALFSCREEN : share > 0.5f ? SplitAspect.WIDE : SplitAspect.THIN;
+        }
+        else {
+            CurrentSplitAspect = (float)Screen.height / display.height > 0.5f ? SplitAspect.PORTRAITTHIN : SplitAspect.PORTRAITWIDE;
+        }
     }
 
 #endregion

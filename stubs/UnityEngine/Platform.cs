@@ -62,10 +62,21 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The app's window and the whole display, in pixels: set by play/ and the tests as the device's.</summary>
+        public static int width;
+        public static int height;
+        public static Resolution currentResolution;
+
         public static bool autorotateToPortrait;
         public static bool autorotateToPortraitUpsideDown;
         public static bool autorotateToLandscapeLeft;
         public static bool autorotateToLandscapeRight;
+    }
+
+    public struct Resolution
+    {
+        public int width;
+        public int height;
     }
 
     public enum KeyCode

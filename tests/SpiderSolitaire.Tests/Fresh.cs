@@ -70,11 +70,11 @@ public static class Fresh
     /// <summary>
     /// Starts the app on the device as it is (its save and PlayerPrefs stay).
     /// </summary>
-    public static SpiderScene Start(bool landscape = false)
+    public static SpiderScene Start(bool landscape = false, float split = 1)
     {
         Engine.Reset();
         Set(typeof(PlayerStateController), "checkSaveData", -1);
-        SpiderScene scene = SpiderScene.Load(landscape);
+        SpiderScene scene = SpiderScene.Load(landscape, split);
         scene.FinishLoading();
         return scene;
     }

@@ -73,6 +73,20 @@ public class ScreenTests
     }
 
     [Fact]
+    public void AWindowTwoThirdsOfAPortraitDisplayHighScalesTheBackgroundAndOneThirdKeepsIt()
+    {
+        Fresh.Device();
+        Fresh.Start(split: 2f / 3).Do("click Button: Play", "click Button: 1 Suit");
+        Assert.Equal(OrientationController.SplitAspect.PORTRAITTHIN, OrientationController.CurrentSplitAspect);
+        Assert.Equal(Vector3.one * 0.8f, GameObject.Find("Background").transform.localScale);
+
+        Fresh.Device();
+        Fresh.Start(split: 1f / 3).Do("click Button: Play", "click Button: 1 Suit");
+        Assert.Equal(OrientationController.SplitAspect.PORTRAITWIDE, OrientationController.CurrentSplitAspect);
+        Assert.Equal(Vector3.one, GameObject.Find("Background").transform.localScale);
+    }
+
+    [Fact]
     public void TheLeftHandLayoutMovesTheStockAndFoundationsAcross()
     {
         SpiderScene scene = Fresh.Table("5S | 9H", stockRows: 1);
