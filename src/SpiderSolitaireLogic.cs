@@ -739,8 +739,8 @@ public class SpiderSolitaireLogic : CardGamelogic
             for (StrippedCardBehaviour card = head.ChildCard; card != null; card = card.ChildCard)
             {
                 int best = BestTarget(card.card, others.ConvertAll(b => b.card));
-                // Longer than the whole run it leaves once it has the cards it brings: longer
-                // than the part of that run that stays.
+                // The run there, with the cards it brings, outgrows the whole run it leaves when
+                // it is longer than the part of that run that stays.
                 if (best >= 0 && IsSameSuit(others[best].card, card.card) && RunLength(others[best]) > (card.CardSlot - head.CardSlot) / Constants.NUM_CARD_COLUMNS)
                 {
                     fromSlot = card.CardSlot;
