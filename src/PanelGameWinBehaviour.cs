@@ -35,6 +35,7 @@ public class PanelGameWinBehaviour : MonoBehaviour
         TimerUI.text = StatUI.ConvertToTimeUI(StatTrackingManager.GameTimer);
 
         ScoreUI.text = string.Empty;
+        points = 0;
     }
 
     
@@ -52,8 +53,8 @@ public class PanelGameWinBehaviour : MonoBehaviour
 
     /// <summary>
     /// Counts the score up by 1% of the target per frame (at least 1), with the step growing every
-    /// 31 frames, and stops at the target; points persists, so the bonus count continues from the
-    /// shown score.
+    /// 31 frames, and stops at the target; points persists while the panel shows, so the bonus
+    /// count continues from the shown score.
     /// </summary>
     IEnumerator ShowPointsCoroutine(int TotalPoints, float timeToWaitBeforeNextAnimation= 0)
     {

@@ -99,6 +99,8 @@ public class StatTrackingManager : MonoBehaviour
     void Awake()
     {
         Instance = this;
+        // Kept while the game screen is hidden: GAME_WIN and HOME hide it before they are announced.
+        UIManager.OnChangeUIStateEvent += UIManager_OnChangeUIStateEvent;
     }
 
 
@@ -116,7 +118,6 @@ public class StatTrackingManager : MonoBehaviour
 
         HintController.OnHintButtonPress += HandleHintEvent;
         UndoController.OnPressUndoEvent += HandleUndoEvent;
-        UIManager.OnChangeUIStateEvent += UIManager_OnChangeUIStateEvent;
 
         CardGamelogic.ValidMoveEvent += AddScoreForSolitaire;
 
@@ -182,7 +183,7 @@ public class StatTrackingManager : MonoBehaviour
             || UIManager.Instance.currentState == UIState.GAME_LOSE)
         {
             trackTime = false;
-            StopCoroutine("StartTimer");
+            StopCoroutine("StartTimerCoroutine");
             if (UIManager.Instance.currentState == UIState.GAME_WIN)
             {
                 SavePlayerStats();
@@ -205,6 +206,13 @@ public class StatTrackingManager : MonoBehaviour
 
         HintController.OnHintButtonPress -= HandleHintEvent;
         UndoController.OnPressUndoEvent -= HandleUndoEvent;
+
+        CardGamelogic.ValidMoveEvent -= AddScoreForSolitaire;
+    }
+
+    void OnDestroy()
+    {
+        UIManager.OnChangeUIStateEvent -= UIManager_OnChangeUIStateEvent;
     }
 
     void StartTimer(CardGamelogic obj)
@@ -220,6 +228,7 @@ public class StatTrackingManager : MonoBehaviour
             PreviousMovePoints = PlayerStateController.m_CardGameData.PreviousMovePoints;
         }
 
+        StopCoroutine("StartTimerCoroutine");
         StartCoroutine("StartTimerCoroutine");
     }
 

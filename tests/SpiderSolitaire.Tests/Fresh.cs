@@ -81,11 +81,21 @@ public static class Fresh
 
     /// <summary>
     /// A started game whose table was saved as written: columns split by '|', cards like "5S",
-    /// "10H", "KD"; a leading '#' means face down. The stock holds stockRows rows of 2 of hearts.
+    /// "10H", "KD"; a leading '#' means face down. The stock holds the stock's cards (the first
+    /// goes to column 0), else stockRows rows of 2 of hearts.
     /// </summary>
-    public static SpiderScene Table(string columns, int stockRows = 0, int fullFoundations = 0, int suits = 1)
+    public static SpiderScene Table(string columns, int stockRows = 0, int fullFoundations = 0, int suits = 1, string stock = null)
     {
         Device();
+        Save(columns, stockRows, fullFoundations, suits, stock);
+        return Start();
+    }
+
+    /// <summary>
+    /// Saves that table on this device; the next game screen resumes it, as after a start.
+    /// </summary>
+    public static void Save(string columns, int stockRows = 0, int fullFoundations = 0, int suits = 1, string stock = null)
+    {
         ClassicSolitaireGameData data = new ClassicSolitaireGameData();
         data.cardGameData = new CardGameData { NumberOfSuits = suits, UndoCount = CardGamelogic.UNDO_COUNT, PreviousMovePoints = new List<int>() };
         string[] cols = columns.Split('|');
@@ -97,16 +107,16 @@ public static class Fresh
                 data.cardsOnTable.Add(new CardData(Parse(cards[row].TrimStart('#')), row * 10 + col, cards[row].StartsWith("#") ? 1 : 0));
             }
         }
-        for (int i = 0; i < stockRows * 10; i++)
+        foreach (Card card in stock != null ? stock.Split(' ').Select(Parse) : Enumerable.Repeat(new Card(CardType.Heart, 2), stockRows * 10))
         {
-            data.cardsOnDeck.Add(new CardData(new Card(CardType.Heart, 2), -1));
+            data.cardsOnDeck.Add(new CardData(card, -1));
         }
         for (int f = 0; f < 8; f++)
         {
             data.foundations.Add(f < fullFoundations ? Enumerable.Range(1, 13).Select(v => new CardData(new Card(CardType.Club, v), -1)).ToList() : new List<CardData>());
         }
         File.WriteAllText(Path.Combine(Application.persistentDataPath, "Spider_Solitaire_Data.json"), Newtonsoft.Json.JsonConvert.SerializeObject(data));
-        return Start();
+        Set(typeof(PlayerStateController), "checkSaveData", -1);
     }
 
     public static Card Parse(string text)

@@ -34,6 +34,12 @@ public class StatTests
         Assert.Equal(UIState.HOME, scene.UI.currentState);
         Assert.Equal(0, StatTrackingManager.PlayerMoves);
         Assert.Equal(0, StatTrackingManager.GameTimer);
+
+        // The game screen shown a second time still scores each move once.
+        scene.Do("click Button: Play");
+        Fresh.Save("#9D 5S | 6S | 8C | JD");
+        scene.Do("click Button: 1 Suit", "tap 10");
+        Assert.Equal("10", scene.Stats.score.text);
     }
 
     [Fact]
@@ -70,14 +76,23 @@ public class StatTests
     }
 
     [Fact]
-    public void BonusesStopAtZero()
+    public void BonusesStopAtZeroAndALaterLowerWinCountsUpFromZero()
     {
-        SpiderScene scene = Fresh.Table("KS QS JS 10S 9S 8S 7S 6S 5S 4S 3S 2S | AS", fullFoundations: 7);
+        const string nearlyWon = "KS QS JS 10S 9S 8S 7S 6S 5S 4S 3S 2S | AS";
+        SpiderScene scene = Fresh.Table(nearlyWon, fullFoundations: 7);
+        StatTrackingManager.PlayerScore = 1000;
         StatTrackingManager.PlayerMoves = 150;
         StatTrackingManager.GameTimer = 400;
-        scene.Do("tap 1");
+        scene.Do("tap 1", "wait 5");
 
         Assert.Equal("+0", scene.WinPanel.BonusFromMoveUI.text);
         Assert.Equal("+0", scene.WinPanel.BonusFromTimeUI.text);
+        Assert.Equal("1010", scene.WinPanel.ScoreUI.text);
+
+        scene.Do("click Button: New Game");
+        Fresh.Save(nearlyWon, fullFoundations: 7);
+        scene.Do("click Button: 1 Suit", "tap 1", "wait 5");
+        Assert.Equal(UIState.GAME_WIN, scene.UI.currentState);
+        Assert.Equal(GameServicesManager.ReportedValues["highest_score_1_1"].ToString(), scene.WinPanel.ScoreUI.text);
     }
 }
