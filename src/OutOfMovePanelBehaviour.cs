@@ -37,7 +37,8 @@ public class OutOfMovePanelBehaviour : MonoBehaviour
             CardGamelogic.CardMovedToPileEvent -= CheckValidMove;
             UndoController.OnPressUndoEvent -= CancelDisplayOutOfMoveUI;
         }
-        else if (GameModeManager.currentGameMode == GameModeManager.GameMode.Classic)
+        OkButton.onClick.RemoveListener(DisableOutOfMoveUI);
+        if (HintController.outOfMovePanel == this)
         {
             HintController.outOfMovePanel = null;
         }
@@ -66,6 +67,10 @@ public class OutOfMovePanelBehaviour : MonoBehaviour
         {
             // Delayed so an undo or a new valid move check can cancel it first.
             Invoke("EnableOutOfMoveUI", 4f);
+        }
+        else
+        {
+            CancelInvoke();
         }
 
         if(isRealCardsOnTable)

@@ -58,6 +58,13 @@ public class HintTests
         scene = Fresh.Table(table);
         scene.Do("tap 1", "click Button: Undo", "wait 5");
         Assert.False(scene.OutOfMoves.OutOfMoveUI.activeSelf);
+
+        // The last row completes two runs: the first leaves no move, the second uncovers one.
+        const string run = " KH QH JH 10H 9H 8H 7H 6H 5H 4H 3H 2H";
+        scene = Fresh.Table("#AD" + run + " | #2S" + run + " | 9C | 9C | 9C | 9C | 9C | 9C | 9C | 9C", stock: "AH AH AC AC AC AC AC AC AC AC", suits: 4);
+        scene.Do("click Stock", "wait 5");
+        Assert.Equal(2, scene.Game.Foundations.Count(f => f.CardsOnFoundation.Count == 13));
+        Assert.False(scene.OutOfMoves.OutOfMoveUI.activeSelf);
     }
 
     [Fact]
