@@ -261,9 +261,9 @@ public class SpiderSolitaireDeckCreation
         GetAvailableDeckCardsForWinning(deckCards, availableDeckCards, 0);
 
         bool foundMove = false;
-        // The loop stops as soon as either the table or the reachable stock cards run out. When it
-        // ends that way the deck counts as winnable.
-        while (availableCardsOnTable.Count > 0 && availableDeckCards.Count > 0)
+        // The loop runs until both the table and the reachable stock cards run out. When it ends
+        // that way the deck counts as winnable.
+        while (availableCardsOnTable.Count > 0 || availableDeckCards.Count > 0)
         {
             foundMove = false;
             foundMove = FindAvailableMove(availableCardsOnTable, availableCardsOnTable, kingSlots, ref usableFoundations, topFoundationIndex, foundationWinCards, ref deckOffset, cardsOnTable);// find available move for cards that are only on the table
@@ -328,10 +328,9 @@ public class SpiderSolitaireDeckCreation
     {
         foreach (WinCard winCard in winAvailableCards)
         {
-            if (winCard.card.GetCardIntValue() == 1)
+            if (winCard.card.GetCardIntValue() == 1 && emptyFoundation < winFoundations.Length)
             {
-                // Each ace starts the next foundation. A fifth ace would index past the four
-                // foundations.
+                // Each ace starts the next foundation while one of the four is empty.
                 MoveWinCardToFoundation(winCard, winAvailableCards, winFoundations[emptyFoundation]);
                 topFoundationIndex[emptyFoundation]++;//keep track of top card value for each foundation
                 emptyFoundation++;
@@ -606,12 +605,17 @@ public class SpiderSolitaireDeckCreation
 
         carddeck.cards.Clear();
 
-        // The first 24 cards are drawn from random piles at random positions. Range(0, Count) on a
-        // pile that is already empty would give index 0 and throw, which is assumed not to happen
-        // within 24 draws.
+        // The first 24 cards are drawn from random non-empty piles at random positions.
         for (int i = 0; i < 24; i++)
         {
-            int typeOfCardToAdd = Random.Range(0, 4);
+            int typeOfCardToAdd = 0;
+
+            do
+            {
+                typeOfCardToAdd = Random.Range(0, 4);
+            }
+            while (suitCards[typeOfCardToAdd].Count == 0);
+
             int indexOfCard = Random.Range(0, suitCards[typeOfCardToAdd].Count);
             Card c = suitCards[typeOfCardToAdd][indexOfCard];
             suitCards[typeOfCardToAdd].Remove(c);

@@ -44,6 +44,10 @@ public class DeckTests
         Assert.Equal(new Card(CardType.Diamond, 10), classic.GetCard(23));
         Assert.Equal(new Card(CardType.Heart, 12), classic.GetCard(51));
 
+        // This shuffle picks one pile more often than it has cards in the first 24 draws.
+        UnityEngine.Random.InitState(527);
+        Assert.Equal(52, Creation(4).GenerateTutorialCardDeck().cards.Distinct().Count());
+
         Assert.Equal(104, Creation(4).CreateDeck(GameModeManager.GameMode.Classic).cards.Count);
     }
 
