@@ -12,10 +12,8 @@ public class AutoCompleteController : MonoBehaviour
 
     bool isAutoCompleteOn;
 
-    void Start()
+    void OnEnable()
     {
-        // Registration waits until Start, but OnDisable clears it, so re-enabling alone does not
-        // register this again.
         SpiderSolitaireLogic.autoCompleteController = this;
         CardGamelogic.RestartGameEvent += CardGamelogic_RestartGameEvent;
 

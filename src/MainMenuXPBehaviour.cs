@@ -39,9 +39,13 @@ public class MainMenuXPBehaviour : MonoBehaviour
 
         string path = ServerDataController.Instance.xpImageURL;
 
-        // No error check: a failed download still reaches LoadImageIntoTexture.
         WWW www = new WWW(path);
         yield return www;
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            Utilities.DebugLogError("Can't load cross promo image. Error " + www.error);
+            yield break;
+        }
 
         // The 2x2 size is a placeholder; LoadImageIntoTexture resizes to the downloaded image.
         texture = new Texture2D(2, 2);

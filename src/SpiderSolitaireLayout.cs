@@ -53,6 +53,12 @@ public class SpiderSolitaireLayout : CardGameLayout
         OrientationController.OnChangeOrientation += OrientationController_OnChangeOrientation;
     }
 
+    private void OnDisable()
+    {
+        GameSettings.OnRightHandSettingChange -= GameSettings_OnRightHandSettingChange;
+        OrientationController.OnChangeOrientation -= OrientationController_OnChangeOrientation;
+    }
+
 
 
     public float offsetVerticalForPiles
@@ -326,7 +332,7 @@ public class SpiderSolitaireLayout : CardGameLayout
 
     void GameSettings_OnRightHandSettingChange(bool righHandOn)
     {
-        // Landscape relayouts the grid too, so unparented cards are moved to their new slots;
+        // Landscape relayouts the grid too, so unparented dealt cards are moved to their new slots;
         // portrait only moves holders and foundations because the grid does not depend on
         // handedness.
         if(OrientationController.CurrentScreenOrientation == ScreenOrientation.LandscapeLeft)
@@ -334,7 +340,7 @@ public class SpiderSolitaireLayout : CardGameLayout
             CalculateLandscapeLayout();
             foreach (var item in cardGameLogic.CardsOnTable)
             {
-                if(item.parentCard == null)
+                if(item.parentCard == null && item.isDealt)
                     item.transform.position = cardGameLogic.GetSlotPosition(item.CardSlot);
             }
         }

@@ -35,6 +35,11 @@ public class TiltDeviceController : MonoBehaviour
         UIManager.OnChangeUIStateEvent += EnableGyro;
     }
 
+    void OnDestroy()
+    {
+        UIManager.OnChangeUIStateEvent -= EnableGyro;
+    }
+
     void EnableGyro(UIState newState) {
         if (newState == UIState.GAME) {
             // The gyro runs only during gameplay, so no tilt is reported on any other screen.
@@ -52,7 +57,7 @@ public class TiltDeviceController : MonoBehaviour
 
     void ChangeInputThresholdNormalize(string v)
     {
-        ReturnSpeed = float.Parse(v);
+        tiltThresholdNormalize = float.Parse(v);
     }
 
 
