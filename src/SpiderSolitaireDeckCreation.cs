@@ -134,7 +134,7 @@ public class SpiderSolitaireDeckCreation
         return returnDeck;
     }
 
-    public CardDeck GenereSpiderDeck(int suitsSelected)
+    public CardDeck GenerateSpiderDeck(int suitsSelected)
     {
         CardType[] availableSuits;
         // Repeating suits in the array sets how many distinct suits appear, while the deck always

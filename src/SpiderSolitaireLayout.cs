@@ -31,7 +31,7 @@ public class SpiderSolitaireLayout : CardGameLayout
     /// Projects a viewport point (0..1 on each axis) onto a plane just short of the camera's far
     /// clip plane, so tablet left-hand anchors follow screen size.
     /// </summary>
-    private Vector3 GetWolrdPosition(Vector2 pos)
+    private Vector3 GetWorldPosition(Vector2 pos)
     {
         float dist = Camera.main.farClipPlane - offsetOnCameraFarClipPlane;
         return Camera.main.ViewportToWorldPoint(new Vector3(pos.x, pos.y, dist));
@@ -178,9 +178,9 @@ public class SpiderSolitaireLayout : CardGameLayout
             else
             {
                 // Tablets use explicit viewport anchors instead of mirroring.
-                AdjustDeckholderPosition(GetWolrdPosition(Tablet_LandScape_LeftHand_DeckHolder_Pos), 1);
-                AdjustFoundationsPosition(GetWolrdPosition(Tablet_LandScape_LeftHand_TopPile_Pos), 1);
-                newStartLayout = GetWolrdPosition(Tablet_LandScape_LeftHand_Start_Pos);
+                AdjustDeckholderPosition(GetWorldPosition(Tablet_LandScape_LeftHand_DeckHolder_Pos), 1);
+                AdjustFoundationsPosition(GetWorldPosition(Tablet_LandScape_LeftHand_TopPile_Pos), 1);
+                newStartLayout = GetWorldPosition(Tablet_LandScape_LeftHand_Start_Pos);
             }
 
             
@@ -330,7 +330,7 @@ public class SpiderSolitaireLayout : CardGameLayout
         }
     }
 
-    void GameSettings_OnRightHandSettingChange(bool righHandOn)
+    void GameSettings_OnRightHandSettingChange(bool rightHandOn)
     {
         // Landscape relayouts the grid too, so unparented dealt cards are moved to their new slots;
         // portrait only moves holders and foundations because the grid does not depend on
@@ -346,7 +346,7 @@ public class SpiderSolitaireLayout : CardGameLayout
         }
         else
         {
-            if (righHandOn)
+            if (rightHandOn)
             {
                 AdjustDeckholderPosition(DeckHolderPosition, 1);
                 AdjustFoundationsPosition(TopPilePosition, 1);

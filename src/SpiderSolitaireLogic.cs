@@ -153,7 +153,7 @@ public class SpiderSolitaireLogic : CardGamelogic
         {
             return creation.GenerateTutorialDeck();
         }
-        return creation.GenereSpiderDeck(NumberOfSuitsSelected);
+        return creation.GenerateSpiderDeck(NumberOfSuitsSelected);
     }
 
     /// <summary>

@@ -176,7 +176,7 @@ public class SpiderTutorialLogic : SpiderSolitaireLogic
                     else if (tutorialMaps[currentStep].type == AdvanceTutorialType.TapButton)
                     {
                         ShowTutorialCards(currentStep);
-                        prompt.OnFinishedExitAnimtionEvent += () =>
+                        prompt.OnFinishedExitAnimationEvent += () =>
                         {
                             UnDimCards();
                             StartNextStep();};
@@ -191,7 +191,7 @@ public class SpiderTutorialLogic : SpiderSolitaireLogic
                 else
                 {
                     BlockAllFaceUpCardsOnTable(true);
-                    prompt.OnFinishedExitAnimtionEvent += StartNextStep;
+                    prompt.OnFinishedExitAnimationEvent += StartNextStep;
                 }
                 while (!moveOn)
                 {

@@ -98,7 +98,7 @@ public class StrippedCardBehaviour{
 
 
     //Get all of its parent cards from bottom to top
-    public void GetAllAbovedValidCards(ref List<StrippedCardBehaviour> cardList)
+    public void GetAllAboveValidCards(ref List<StrippedCardBehaviour> cardList)
     {
         // The list is created only when there is at least one parent, so a card at the top leaves
         // a null list null.
@@ -112,7 +112,7 @@ public class StrippedCardBehaviour{
         }
         cardList.Add(ParentCard);
 
-        ParentCard.GetAllAbovedValidCards(ref cardList);
+        ParentCard.GetAllAboveValidCards(ref cardList);
     }
 
 

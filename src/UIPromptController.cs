@@ -30,7 +30,7 @@ public class UIPromptController : MonoBehaviour
     }
 
     /// <summary>
-    /// Plays the prompt's exit; it raises OnFinishedExitAnimtionEvent when the exit is over.
+    /// Plays the prompt's exit; it raises OnFinishedExitAnimationEvent when the exit is over.
     /// </summary>
     public void ClosePrompt()
     {
@@ -56,7 +56,7 @@ public class UIPromptController : MonoBehaviour
 
 public class UIPromptBehaviour : MonoBehaviour
 {
-    public event Action OnFinishedExitAnimtionEvent;
+    public event Action OnFinishedExitAnimationEvent;
 
     public TextMeshProUGUI text;
     public Button okButton;
@@ -78,9 +78,9 @@ public class UIPromptBehaviour : MonoBehaviour
     IEnumerator ExitSequence()
     {
         yield return new WaitForSeconds(exitTime);
-        if (OnFinishedExitAnimtionEvent != null)
+        if (OnFinishedExitAnimationEvent != null)
         {
-            OnFinishedExitAnimtionEvent();
+            OnFinishedExitAnimationEvent();
         }
         Destroy(gameObject);
     }

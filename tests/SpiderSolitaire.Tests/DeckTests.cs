@@ -16,7 +16,7 @@ public class DeckTests
     [InlineData(7, 2)]
     public void SpiderDeckHoldsWholeSetsOfItsSuits(int suits, int setsOfEachSuit)
     {
-        CardDeck deck = Creation(suits).GenereSpiderDeck(suits);
+        CardDeck deck = Creation(suits).GenerateSpiderDeck(suits);
 
         Assert.Equal(104, deck.cards.Count);
         foreach (var suit in deck.cards.GroupBy(c => c.GetCardSuit()))
