@@ -96,12 +96,12 @@ public class SpiderCardToFoundationMove : CardMove
         CardBehaviour king = cardsOnFoundation.Last();
         // Slots 0 to 9 are top rows; higher slots mean the king sits on the card 10 below it, for
         // example 23 on 13.
-        if (TopMostSlot >= 0 && TopMostSlot < 10)
+        if (TopMostSlot >= 0 && TopMostSlot < Constants.NUM_CARD_COLUMNS)
         {
             yield return gamelogic.MoveToSlot(king, TopMostSlot, true);
         }
         else {
-            int aboveSlot = TopMostSlot - 10;
+            int aboveSlot = TopMostSlot - Constants.NUM_CARD_COLUMNS;
             CardBehaviour aboveCard = gamelogic.CardsOnTable.Find(cardToFind => cardToFind.CardSlot == aboveSlot);
             yield return gamelogic.MoveToCard(king, aboveCard, true);
         }
@@ -142,7 +142,7 @@ public class SpiderCardToFoundationMove : CardMove
 
             gamelogic.TransferCardToNewCardList(card, gamelogic.CardsOnTable, gamelogic.cardGameLayout.CardHolder, true);
 
-            card.CardSlot = previousCard.CardSlot + 10;
+            card.CardSlot = previousCard.CardSlot + Constants.NUM_CARD_COLUMNS;
             Debug.Log(string.Format("{0} card has slot# {1}", card.name, card.CardSlot));
 
             Vector3 moveToPos = gamelogic.GetSlotPosition(card.CardSlot);

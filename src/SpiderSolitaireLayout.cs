@@ -215,7 +215,7 @@ public class SpiderSolitaireLayout : CardGameLayout
                 InitCardSlot.Add(count);
                 // Only the first row (slots 0-9) has an empty-slot marker; EmptySlotsUI needs at
                 // least 10 entries.
-                if (count < 10)
+                if (count < Constants.NUM_CARD_COLUMNS)
                 {
                     EmptySlotsUI[count].position = pos;
                 }
@@ -304,7 +304,7 @@ public class SpiderSolitaireLayout : CardGameLayout
             else
             {
                 cb.transform.position = cardGameLogic.GetSlotPosition(cb.CardSlot);
-                cb.transform.localScale = new Vector3(1, 1, 1);
+                cb.transform.localScale = Vector3.one;
                 // Stops running move coroutines so they do not drag cards back to pre-layout
                 // positions.
                 cb.StopAllCoroutines();

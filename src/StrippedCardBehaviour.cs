@@ -40,7 +40,7 @@ public class StrippedCardBehaviour{
             m_slot = value;
             if (ChildCard != null)
             {
-                ChildCard.CardSlot = m_slot + 10;
+                ChildCard.CardSlot = m_slot + Constants.NUM_CARD_COLUMNS;
             }
         }
     }
@@ -144,7 +144,7 @@ public class StrippedCardBehaviour{
             return false;
         }
         ParentCard = moveToCard;
-        CardSlot = moveToCard.CardSlot + 10;
+        CardSlot = moveToCard.CardSlot + Constants.NUM_CARD_COLUMNS;
         return true;
     }
 

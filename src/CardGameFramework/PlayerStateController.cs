@@ -16,7 +16,7 @@ namespace CardGameFramework
 
     static string SavedDataFileName
     {
-        get { return "Spider_Solitaire_Data.json"; }
+        get { return Constants.saveFileName; }
     }
 
     public static string writePath {
