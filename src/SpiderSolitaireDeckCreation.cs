@@ -183,18 +183,14 @@ public class SpiderSolitaireDeckCreation
     #region Generate Random Card Deck
     private CardDeck GenerateRandomCardDeck()
     {
-        CardDeck returnDeck = CardDeck.GenerateDoubleCardDeck();
-
-        return returnDeck;
+        return CardDeck.GenerateDoubleCardDeck();
     }
     #endregion
     
     #region Generate Sorted Card Deck
     private CardDeck GenerateClassicWinningCardDeck()
     {
-        CardDeck returnDeck = GenerateRandomCardDeck();
-
-        return returnDeck;
+        return GenerateRandomCardDeck();
     }
 
     private bool WinnableDeck()

@@ -207,7 +207,6 @@ public class SpiderSolitaireLayout : CardGameLayout
 
         for (int row = 0; row < 72; row++)
         {
-            int col = 0;
             for (int x = -5; x < 5; x++)
             {
                 Vector3 pos = startPos + new Vector3(x * horizontalSpace, -row * verticalSpace, -row * offsetOnZ);
@@ -220,7 +219,6 @@ public class SpiderSolitaireLayout : CardGameLayout
                     EmptySlotsUI[count].position = pos;
                 }
                 count++;
-                col++;
             }
         }
 
@@ -243,7 +241,7 @@ public class SpiderSolitaireLayout : CardGameLayout
 
         foreach(Transform tsf in EmptySlotsUI)
         {
-            tsf.transform.localScale = new Vector3(CardScaleMultiply, CardScaleMultiply, tsf.localScale.z);
+            tsf.localScale = new Vector3(CardScaleMultiply, CardScaleMultiply, tsf.localScale.z);
         }
     }
 
@@ -282,8 +280,6 @@ public class SpiderSolitaireLayout : CardGameLayout
             CalculateLandscapeLayout();
         else if (orientation == ScreenOrientation.Portrait)
             CalculatePortraitLayout();
-        // count is incremented but never read.
-        int count = 0;
 
         foreach (CardBehaviour cb in cardGameLogic.CardsOnTable)
         {
@@ -309,8 +305,6 @@ public class SpiderSolitaireLayout : CardGameLayout
                 // positions.
                 cb.StopAllCoroutines();
             }
-
-            count++;
         }
 
         foreach (CardBehaviour cb in cardGameLogic.CardsOnTable)

@@ -336,10 +336,7 @@ public class StatTrackingManager : MonoBehaviour
 
         int mode = GameModeManager.currentGameMode == GameModeManager.GameMode.Classic ? 1 : 2;
 
-        //game type is set default to Freecell (1), since Freecell is still the original mode.
-        int gameType = 1;
-
-        gameType = SpiderSolitaireLogic.NumberOfSuitsSelected;
+        int gameType = SpiderSolitaireLogic.NumberOfSuitsSelected;
 
         SetLeaderBoard(mode, gameType, totalScore, PlayerMoves, (int)GameTimer);
     }

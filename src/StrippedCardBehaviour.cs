@@ -55,7 +55,7 @@ public class StrippedCardBehaviour{
         card = c.GetCard(); //make sure card have values before call this function
         CardSlot = c.CardSlot;
         // A card that still has blocker cards counts as face down.
-        isFacedDown = c.numberOfBlockerCards > 0? true : false;
+        isFacedDown = c.numberOfBlockerCards > 0;
     }
 
     /// <summary>

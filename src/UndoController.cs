@@ -209,9 +209,7 @@ public class UndoController : MonoBehaviour
             // the prompt animation plays.
             if (CardGamelogic.UndoCount == 0)
             {
-                bool hasInternet = AdController.hasInternet;
-                
-                if (hasInternet)
+                if (AdController.hasInternet)
                 {
                     Utilities.DebugLog("has internet");
                     if(OnOutOfUndoPress != null)

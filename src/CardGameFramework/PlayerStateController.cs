@@ -130,15 +130,10 @@ namespace CardGameFramework
     }
 
     string GetCardJson(CardGamelogic gameLogic) {
-        string json = string.Empty;
-
-
         // The direct cast assumes every CardGamelogic here is a SpiderSolitaireLogic; any other
         // type throws.
         SpiderSolitaireLogic logic = (SpiderSolitaireLogic)gameLogic;
-        json = CardJson.ConvertClassicDataToJSON(logic);
-
-        return json;
+        return CardJson.ConvertClassicDataToJSON(logic);
     }
 
 
