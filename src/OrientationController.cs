@@ -84,7 +84,7 @@ public class OrientationController : MonoBehaviour
 
         // Only a switch between the landscape group and the portrait group starts a change; a flip
         // within the same group updates nothing.
-        if (previousOrientation == ScreenOrientation.LandscapeLeft || previousOrientation == ScreenOrientation.LandscapeLeft || previousOrientation == ScreenOrientation.LandscapeRight) {
+        if (previousOrientation == ScreenOrientation.LandscapeLeft || previousOrientation == ScreenOrientation.LandscapeRight) {
          
             if ((currentOrientation == ScreenOrientation.Portrait || currentOrientation == ScreenOrientation.PortraitUpsideDown)) {
                 previousOrientation = currentOrientation;
@@ -99,7 +99,7 @@ public class OrientationController : MonoBehaviour
         }
         else if (previousOrientation == ScreenOrientation.Portrait || previousOrientation == ScreenOrientation.PortraitUpsideDown) {
        
-            if (currentOrientation == ScreenOrientation.LandscapeLeft || currentOrientation == ScreenOrientation.LandscapeRight || currentOrientation == ScreenOrientation.LandscapeLeft) {
+            if (currentOrientation == ScreenOrientation.LandscapeLeft || currentOrientation == ScreenOrientation.LandscapeRight) {
                 previousOrientation = currentOrientation;
 
                 if (changeOrientationCoroutine != null) {
