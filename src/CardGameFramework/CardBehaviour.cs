@@ -38,7 +38,6 @@ namespace CardGameFramework
             card = newCard;
             gameLogic = logic;
             name = newCard.ToString();
-            gameObject.name = name;
         }
 
         public Card GetCard()
