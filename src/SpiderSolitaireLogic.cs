@@ -891,11 +891,11 @@ public class SpiderSolitaireLogic : CardGamelogic
         List<StrippedCardBehaviour[]> removed = new List<StrippedCardBehaviour[]>();
         foreach (StrippedCardBehaviour bottom in ColumnBottoms(table))
         {
-            if (bottom == null || bottom.card.GetCardIntValue() != 1 || bottom.GetTopValidCard().card.GetCardIntValue() != 13)
+            StrippedCardBehaviour king = bottom == null ? null : bottom.GetTopValidCard();
+            if (king == null || bottom.card.GetCardIntValue() != 1 || king.card.GetCardIntValue() != 13)
             {
                 continue;
             }
-            StrippedCardBehaviour king = bottom.GetTopValidCard();
             List<StrippedCardBehaviour> run = new List<StrippedCardBehaviour> { king.ParentCard, king };
             king.GetAllBelowValidCards(ref run);
             king.ParentCard = null;
